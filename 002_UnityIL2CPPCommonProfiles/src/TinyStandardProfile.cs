@@ -33,7 +33,7 @@ namespace Unity.IL2CPP.Common.Profiles
 		/// <summary>
 		/// A null root passed to the other constructor also falls back to the default.
 		/// </summary>
-		NPath  RootLocation => _rootLocation != null ? _rootLocation : Unity.IL2CPP.Common.Paths.CommonPaths.Il2CppBuild.Profiles;
+		NPath  RootLocation => _rootLocation != null ? _rootLocation : CommonPaths.Il2CppBuild.Profiles;
 
 		public override string Name
 		{
