@@ -203,6 +203,9 @@ namespace AssemblyUpdater.Steps
             // the instruction keeps its original operand.
             if (resolvedReplacement == null)
             {
+                // The reference is built without a calling convention and resolution compares
+                // HasThis, so the second try flips it; the operand takes the resolved one below.
+                replacement.GetElementMethod().HasThis = !replacement.HasThis;
                 resolvedReplacement = replacement.Resolve();
                 if (resolvedReplacement == null)
                 {
