@@ -97,6 +97,7 @@ namespace Tests
             using (var module = ModuleDefinition.ReadModule(_output))
             {
                 var call = module.GetType("Samples.Callers").Methods.Single(m => m.Name == "CallCount").Body.Instructions.Single(i => i.Operand is MethodReference m && m.Name.EndsWith("Count"));
+                Assert.True(_errors.Count == 0, string.Join("\n", _errors));
                 Assert.Equal("LongCount", ((MethodReference)call.Operand).Name);
                 Assert.Equal(OpCodes.Conv_I4, call.Next.OpCode);
             }

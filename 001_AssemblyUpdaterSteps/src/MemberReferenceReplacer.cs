@@ -607,7 +607,9 @@ namespace AssemblyUpdater.Steps
             // assembly reference with that name is used, or null if there is none.
             var definingAssembly = string.IsNullOrWhiteSpace(typeSpec.DefiningAssembly) ? resolutionScope.Scope : resolutionScope.Module.AssemblyReferences.FirstOrDefault(ar => ar.Name == typeSpec.DefiningAssembly);
             var targetTypeReference = typeSpec.AsTypeReference(updateContext.Assembly.MainModule, definingAssembly);
-            var resolvedTarget = ResolveTypeDefinition(targetTypeReference);
+            // The definition is imported into the main module, which also marks a primitive
+            // type as one, so that a method reference built from it resolves.
+            var resolvedTarget = updateContext.Assembly.MainModule.ImportReference(ResolveTypeDefinition(targetTypeReference));
 
             // The array flag of the spec wraps the resolved definition in an array type.
             return typeSpec.IsArray ? resolvedTarget.MakeArrayType() : resolvedTarget;
