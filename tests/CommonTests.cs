@@ -46,7 +46,7 @@ namespace Tests
             Assert.False(UnitySourceCode.Available);
             Assert.Equal(InDependencies("7za-linux-x64/7za"), SevenZip.Path.ToString());
             Assert.False(SevenZip.Available);
-            Assert.Equal(InDependencies("UnitTest-cpp/UnitTest++"), UnitTestPlusPlusInstall.Current.Path.ToString());
+            Assert.Equal(InDependencies("UnitTest++"), UnitTestPlusPlusInstall.Current.Path.ToString());
             Assert.Equal(Path.Combine(TestSetup.Root, "external/xboxone/plugin/il2cpp-xboxone.csproj"), XboxOnePaths.PluginProjectPath.ToString());
         }
 

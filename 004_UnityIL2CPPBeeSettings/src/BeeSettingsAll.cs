@@ -34,8 +34,9 @@ namespace Unity.IL2CPP.BeeSettings
 		public static BeeSettingsAll Deserialize(string inputFile)
 		{
 			BeeSettingsAll result;
-			// FileMode.Open throws if the file does not exist rather than creating it.
-			using (var file = new FileStream(inputFile, FileMode.Open))
+			// FileMode.Open throws if the file does not exist rather than creating it; the file is
+			// opened for reading only.
+			using (var file = new FileStream(inputFile, FileMode.Open, FileAccess.Read))
 			{
 				using (var reader = new StreamReader(file))
 				{

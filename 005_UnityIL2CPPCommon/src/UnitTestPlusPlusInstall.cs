@@ -22,12 +22,13 @@ namespace Unity.IL2CPP.Common
         }
 
         /// <summary>
-        /// Prefers the copy under the dependencies folder; without it, falls back to the engine
-        /// source tree, and throws if neither is found.
+        /// Prefers the copy under the dependencies folder, nested in UnitTest-cpp when the engine
+        /// source tree is found and flat otherwise; without it, falls back to the engine source
+        /// tree, and throws if neither is found.
         /// </summary>
         static NPath FindInstallRoot()
         {
-            if (Il2CppDependencies.Available)
+            if (Il2CppDependencies.Available && UnitySourceCode.Available)
             {
                 return CommonPaths.Il2CppDependencies.Combine("UnitTest-cpp").Combine("UnitTest++");
             }
