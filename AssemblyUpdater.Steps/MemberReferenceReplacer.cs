@@ -534,7 +534,7 @@ namespace AssemblyUpdater.Steps
                         {
                             // The element type is used so that the generic parameters of the
                             // declaring type's definition are taken, not its instantiation.
-                            var type = ((MemberReference)reference).DeclaringType.GetElementType();
+                            var type = reference.DeclaringType.GetElementType();
                             ndp = new ParameterDefinition(type.GenericParameters[gp.Position]);
                         }
                     }

@@ -67,8 +67,8 @@ namespace Unity.IL2CPP.BeeBuilder
 
                 if (profile != null)
                 {
-                    var runtimeProfile = Profile.GetCompileTimeProfile(profile);
-                    searchDirectories = searchDirectories.Concat(runtimeProfile.SearchDirectories);
+                    var compileTimeProfile = Profile.GetCompileTimeProfile(profile);
+                    searchDirectories = searchDirectories.Concat(compileTimeProfile.SearchDirectories);
                 }
             }
 

@@ -11,8 +11,8 @@ namespace Unity.IL2CPP.BeeSettings
 {
 	public class BeeSettingsAll
 	{
-		string m_ManagedCli;
-		public string BuilderManagedCli { get { return m_ManagedCli; } set { m_ManagedCli = value; } }
+		string m_BuilderManagedCli;
+		public string BuilderManagedCli { get { return m_BuilderManagedCli; } set { m_BuilderManagedCli = value; } }
 
 		BeeSettingsUnityLinker m_UnityLinker = new BeeSettingsUnityLinker();
 		public BeeSettingsUnityLinker UnityLinker { get { return m_UnityLinker; } }

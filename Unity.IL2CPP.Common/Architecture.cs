@@ -22,7 +22,7 @@ namespace Unity.IL2CPP.Common
         {
             // IntPtr.Size is 4 in a 32-bit process and 8 in a 64-bit one, so any size other than 4
             // yields x64.
-            get { return IntPtr.Size == 4 ? (Architecture) new x86Architecture() : new x64Architecture(); }
+            get { return IntPtr.Size == 4 ? new x86Architecture() : new x64Architecture(); }
         }
 
         public static Architecture BestThisMachineCanRun

@@ -156,7 +156,7 @@ namespace Unity.IL2CPP.Common
             /// nested subfolder.
             /// </summary>
             public override string DirectoryName => "win10sdk_gdk";
-            public NPath SDKDirectory => TopLevelRoot.Combine($"{DirectoryName}");
+            public NPath SDKDirectory => TopLevelRoot.Combine(DirectoryName);
 
             /// <summary>
             /// Fixed version string; it is not read from the SDK folder.
@@ -394,7 +394,7 @@ namespace Unity.IL2CPP.Common
             /// <summary>
             /// Root is the Bjm folder itself rather than the shared builds folder.
             /// </summary>
-            public override NPath Root => TopLevelRoot.Combine($"{DirectoryName}");
+            public override NPath Root => TopLevelRoot.Combine(DirectoryName);
         }
 
         /// <summary>
